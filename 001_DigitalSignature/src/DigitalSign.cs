@@ -88,7 +88,7 @@ namespace DigitalSignature
             
             if (Para.Author != "" || Para.Title != "" || Para.Subject != "" || Para.Keywords != "" || Para.Creator != "" || Para.Producer != "")
             {
-                stamper.MoreInfo = (IDictionary<string, string>)Para.GetMetaData();
+                stamper.MoreInfo = new System.util.NullValueDictionary<string, string>(Para.GetMetaData());
                 stamper.XmpMetadata = Para.GetStreamedMetaData();
             }
             AcroFields fields = reader.AcroFields;
@@ -128,9 +128,9 @@ namespace DigitalSignature
                     if (Para.isVisibleBackImage && Para.ImagePath != "" && (Para.isImageAsBackground || Para.ImageAlign == imgAlign.Left) && System.IO.File.Exists(Para.ImagePath))
                     {
                         iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(Para.ImagePath);
-                        if (Para.ImagePosition == imgPosition.Strech)
+                        if (Para.ImagePosition == imgPosition.Stretch)
                             image.ScaleToFit(tp.Width, (float)(top - 10));
-                        else if (Para.ImagePosition == imgPosition.Zoom)
+                        else if (Para.ImagePosition == imgPosition.AutoFit)
                         {
                             float minValue = Math.Min(tp.Width, tp.Height);
                             image.ScaleToFit(minValue, minValue);
@@ -243,9 +243,9 @@ namespace DigitalSignature
                         if (System.IO.File.Exists(Para.ImagePath))
                         {
                             iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(Para.ImagePath);
-                            if (Para.ImagePosition == imgPosition.Strech)
+                            if (Para.ImagePosition == imgPosition.Stretch)
                                 image.ScaleToFit(tp.Width, (float)(topleft - 10));
-                            else if (Para.ImagePosition == imgPosition.Zoom)
+                            else if (Para.ImagePosition == imgPosition.AutoFit)
                             {
                                 float minValue = Math.Min(tp.Width, tp.Height);
                                 image.ScaleToFit(minValue, minValue);
@@ -387,6 +387,7 @@ namespace DigitalSignature
             }
             if (this.Rects.Count == 0)
             {
+                string[] pages = MultiPages(NumberOfPages).Split(',');
                 for (int PageNumber = 0; PageNumber < NumberOfPages; PageNumber++)
                 {
                     this.Rects.Add(new PdfRectangleSignatureAppearance()
@@ -394,7 +395,7 @@ namespace DigitalSignature
                         PageNumber = PageNumber + 1,
                         Index = PageNumber,
                         Pagefiled = fieldValue + " Page " + (PageNumber + 1).ToString() + " " + System.DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss"),
-                        ShowSign = true,
+                        ShowSign = pages.Contains((PageNumber + 1).ToString()),
                         Rect = Para.Rectangle,
                         IsInvisible = Para.isVisibleSign
                     });
@@ -451,25 +452,26 @@ namespace DigitalSignature
             string multiplePageNumber = "";
             switch (Para.Page)
             {
-                case PageNumber.FirstPage:
+                case PageNumber.First:
                     multiplePageNumber = "1";
                     break;
 
-                case PageNumber.LastPage:
+                case PageNumber.Last:
                     multiplePageNumber = Convert.ToString(NumberOfPages);
                     break;
 
-                case PageNumber.FirstAndLast:
+                case PageNumber.Both:
                     multiplePageNumber = "1," + Convert.ToString(NumberOfPages);
                     break;
 
-                case PageNumber.AllPages:
+                case PageNumber.All:
                     multiplePageNumber = "";
                     for (int i = 1; i <= NumberOfPages; i++)
                         multiplePageNumber = multiplePageNumber + (multiplePageNumber == "" ? "" : ",") + i.ToString();
                     break;
 
-                case PageNumber.CustomePages:
+                case PageNumber.Customize:
+                case PageNumber.Advanced:
                     string pageNumber = "";
                     string[] pageArrayCustom = Para.CustomePageNumber.Split(new char[] { '-' });
                     if (pageArrayCustom.Length == 2)

@@ -23,7 +23,7 @@ namespace DigitalSignature
             folderPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\SignRobo\\";
             Datapath = Directorys.Create_Directory(folderPath + "Data");
             JsonFile = Datapath + "\\DSCSignData.Json";
-            lg.Trnx = Convert.ToInt64(DateTime.Now.ToString("ddMMyyyyHHmmss"));
+            lg.Trnx = Convert.ToInt64(DateTime.Now.ToString("yyyyMMddHHmmss"));
         }
 
         /// <summary>

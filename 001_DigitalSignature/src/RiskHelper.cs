@@ -1,5 +1,4 @@
 using Component.Core.Encryption;
-using DigitalSignature.Common;
 using DigitalSignature.Contract;
 using iTextSharp.text;
 using iTextSharp.text.pdf;

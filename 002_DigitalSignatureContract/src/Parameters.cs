@@ -107,7 +107,7 @@ namespace DigitalSignature.Contract
         public byte[] GetStreamedMetaData()
         {
             MemoryStream baos = new MemoryStream();//XmpWriter must close this stream before reading
-            XmpWriter xmp = new XmpWriter(baos, GetMetaData());
+            XmpWriter xmp = new XmpWriter(baos, new System.util.NullValueDictionary<string, string>(GetMetaData()));
             xmp.Close();
             return baos.ToArray();
         }
