@@ -3,7 +3,8 @@ namespace DigitalSignature.Contract.Enumeration
     public enum AttrType
     {
         Default,
-        Custom
+        Custom,
+        Image
     }
     public enum CertificateType
     {

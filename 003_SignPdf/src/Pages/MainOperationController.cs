@@ -1,7 +1,6 @@
 using DigitalSignature;
 using DigitalSignature.Contract;
 using DigitalSignature.Contract.Enumeration;
-using DigitalSignature.ViewModel;
 using Component.Core.Encryption;
 using MVVMC;
 using SignPdf.Security;
@@ -136,13 +135,13 @@ namespace SignPdf.Pages
 
                 // A certificate chain is required unless signing with an image. Image mode is
                 // checked separately below.
-                if ((Para.tCR == null || Para.tCR.Chain == null) && Para.DSCType != CertificateType.ImageSign)
+                if ((Para.tCR == null || Para.tCR.Chain == null) && Para.DSCType != CertificateType.Image)
                 {
                     CMessageBox.Show("Either you have not plugged in token/USB device or not chosen any DSC or signature image file. Please choose anyone option from Choose FIle(s) menu before signing.");
                     return;
                 }
 
-                if (Para.DSCType == CertificateType.ImageSign)
+                if (Para.DSCType == CertificateType.Image)
                 {
                     // An empty path and a missing file get the same message. A null SignImage
                     // throws here and ends in the catch below.

@@ -1,5 +1,6 @@
 using DigitalSignature;
 using DigitalSignature.Contract;
+using Enumeration = DigitalSignature.Contract.Enumeration;
 using Microsoft.Win32;
 using System;
 using System.Linq;
@@ -11,6 +12,17 @@ using SignPdf.Security;
 
 namespace SignPdf.Pages
 {
+    /// <summary>
+    /// Interaction logic for SettingsView.xaml
+    /// </summary>
+    public partial class SettingsView : UserControl
+    {
+        public SettingsView()
+        {
+            InitializeComponent();
+        }
+    }
+
     /// <summary>
     /// Every radio flag setter writes straight into Para, so Para must be set in Initialize before
     /// any flag is assigned.
@@ -65,7 +77,7 @@ namespace SignPdf.Pages
                 All = true;
             else if (Para.Page == Enumeration.PageNumber.Customize)
                 Customize = true;
-            else if (Para.Page == Enumeration.PageNumber.Advance)
+            else if (Para.Page == Enumeration.PageNumber.Advanced)
                 Advance = true;
 
         }
@@ -88,7 +100,7 @@ namespace SignPdf.Pages
             else if (Customize == true)
                 Para.Page = Enumeration.PageNumber.Customize;
             else if (Advance == true)
-                Para.Page = Enumeration.PageNumber.Advance;
+                Para.Page = Enumeration.PageNumber.Advanced;
 
 
             // With neither radio true, SecurePdf keeps its current value.
@@ -305,7 +317,7 @@ namespace SignPdf.Pages
             {
                 _Advance = value;
                 if (_Advance == true)
-                    Para.Page = Enumeration.PageNumber.Advance;
+                    Para.Page = Enumeration.PageNumber.Advanced;
                 Para = Para;
                 OnPropertyChanged("Advance");
             }

@@ -1,7 +1,6 @@
 using DeviceId;
 using DigitalSignature;
 using DigitalSignature.Contract;
-using DigitalSignature.DS;
 using iTextSharp.text.pdf;
 using iTextSharp.text.xml.simpleparser;
 using Ookii.Dialogs.Wpf;

@@ -2,7 +2,6 @@ using Microsoft.Win32;
 using Ookii.Dialogs.Wpf;
 using SignPdf.Security;
 using SignPdf.Service;
-using SignPdf.ViewModels.Base;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -64,7 +63,7 @@ namespace SignPdf.Pages
                 rdbPfx = true;
             else if (Para.DSCType == CertificateType.Token)
                 rdbToken = true;
-            else if (Para.DSCType == CertificateType.ImgSign)
+            else if (Para.DSCType == CertificateType.Image)
                 rdbImgsign = true;
 
             // Txtfolder is recomputed from the target path wherever that path may have changed.
@@ -80,7 +79,7 @@ namespace SignPdf.Pages
             else if (rdbToken)
                 Para.DSCType = CertificateType.Token;
             else if (rdbImgsign)
-                Para.DSCType = CertificateType.ImgSign;
+                Para.DSCType = CertificateType.Image;
 
             Para.txtPdfPassword = txtPdfPassword;
             Para.Txtfolder = DigitalSignature.Directorys.DuplicateFolder(Para.txtTargetpath, Para.Txtfolder);

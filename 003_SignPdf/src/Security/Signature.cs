@@ -4,6 +4,7 @@ using System.IO;
 using System.Threading;
 using DigitalSignature;
 using DigitalSignature.Contract;
+using Enumeration = DigitalSignature.Contract.Enumeration;
 
 namespace SignPdf.Security
 {
@@ -36,7 +37,7 @@ namespace SignPdf.Security
             // A value of 0 signs and 1 converts to image-only PDF. Any other value does nothing.
             if (WithoutSign == 0)
             {
-                if (Para.DSCType == Enumeration.CertificateType.WithoutCert)
+                if (Para.DSCType == Enumeration.CertificateType.Image)
                     ImageSignatureDetached(TargetPath, sender);
                 else
                     DigitalSignatureDetached(TargetPath, sender);

@@ -1,10 +1,6 @@
 using DigitalSignature;
-using DigitalSignature.DigitalSignature;
 using DigitalSignature.Contract;
 using DigitalSignature.Contract.Enumeration;
-using DigitalSignature.ViewModel;
-using DigitalSignature.ViewModel.Model;
-using DigitalSignature.ViewModel.ViewModels;
 using MVVMC;
 using System.Windows;
 using System.Windows.Controls;
@@ -12,11 +8,11 @@ using System.Windows.Controls;
 namespace SignPdf.Pages
 {
     /// <summary>
-    /// Interaction logic for Option.xaml
+    /// Interaction logic for OptionView.xaml
     /// </summary>
-    public partial class Option : UserControl
+    public partial class OptionView : UserControl
     {
-        public Option()
+        public OptionView()
         {
             InitializeComponent();
         }
@@ -47,7 +43,7 @@ namespace SignPdf.Pages
         public override void OnLoad()
         {
             // Any value other than Initial is shown as Custom.
-            if (Para.Postion_Type == AttrType.Initial)
+            if (Para.Postion_Type == AttrType.Default)
                 rdb_Default = true;
             else
                 rdb_Custom = true;
@@ -57,7 +53,7 @@ namespace SignPdf.Pages
         {
             // Default wins if both flags are set. Otherwise the position is Custom.
             if (rdb_Default)
-                Para.Postion_Type = AttrType.Initial;
+                Para.Postion_Type = AttrType.Default;
             else
                 Para.Postion_Type = AttrType.Custom;
 
@@ -78,7 +74,7 @@ namespace SignPdf.Pages
                 _rdb_Default = value;
                 // Setting false leaves Postion_Type unchanged. Only selecting an option writes it.
                 if(_rdb_Default)
-                    Para.Postion_Type = AttrType.Initial;
+                    Para.Postion_Type = AttrType.Default;
                 OnPropertyChanged("rdb_Default");
             }
         }
