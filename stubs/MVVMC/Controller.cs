@@ -25,8 +25,8 @@ namespace MVVMC
         }
 
         /// <summary>
-        /// Calls OnLeave on the page being left, then creates the new page's view and view model,
-        /// hands over the parameter, and calls Initialize and OnLoad before the page shows.
+        /// Calls OnLeave on the page being left, then creates the new page's view model, hands
+        /// over the parameter and calls Initialize and OnLoad, and then shows the view bound to it.
         /// </summary>
         public void ExecuteNavigation(object parameter, Dictionary<string, object> viewBag, string action)
         {
@@ -37,16 +37,16 @@ namespace MVVMC
             if (current != null)
                 current.OnLeave(new LeavingPageEventArgs(action));
 
-            FrameworkElement view = (FrameworkElement)Activator.CreateInstance(viewType);
             current = viewModelType == null ? null : (MVVMCViewModel)Activator.CreateInstance(viewModelType);
             if (current != null)
             {
                 current.NavigationParameter = parameter;
                 current.ViewBag = viewBag;
                 current.Initialize();
-                view.DataContext = current;
                 current.OnLoad();
             }
+            FrameworkElement view = (FrameworkElement)Activator.CreateInstance(viewType);
+            view.DataContext = current;
             Region.Content = view;
         }
     }

@@ -210,9 +210,9 @@ namespace SignPdf.Security
                         (sender as BackgroundWorker).ReportProgress(progress);
                         FileDoamin fileDomain = convertImgToPdf.Invoke(item);
                         FileInfo FileName = new FileInfo(item.FullName);
-                        // With file a.pdf, TxtSuffix "S" and txtPrefix "P": both options give
-                        // S_a_P.pdf, suffix only gives S_a.pdf, and prefix only gives a_P.pdf.
-                        string outFileName = (Para.ChkPrefix == true && Para.ChkSuffix == true) ? Para.TxtSuffix + "_" + Path.GetFileNameWithoutExtension(FileName.Name) + "_" + Para.txtPrefix + Path.GetExtension(FileName.Name) : (Para.ChkSuffix == true) ? Para.TxtSuffix + "_" + FileName.Name : (Para.ChkPrefix == true) ? Path.GetFileNameWithoutExtension(FileName.Name) + "_" + Para.txtPrefix + Path.GetExtension(FileName.Name) : FileName.Name;
+                        // With file a.pdf, txtPrefix "P" and TxtSuffix "S": both options give
+                        // P_a_S.pdf, prefix only gives P_a.pdf, and suffix only gives a_S.pdf.
+                        string outFileName = (Para.ChkPrefix == true && Para.ChkSuffix == true) ? Para.txtPrefix + "_" + Path.GetFileNameWithoutExtension(FileName.Name) + "_" + Para.TxtSuffix + Path.GetExtension(FileName.Name) : (Para.ChkPrefix == true) ? Para.txtPrefix + "_" + FileName.Name : (Para.ChkSuffix == true) ? Path.GetFileNameWithoutExtension(FileName.Name) + "_" + Para.TxtSuffix + Path.GetExtension(FileName.Name) : FileName.Name;
                         SignPdfFile(fileDomain.TempFullName, TargetPath + "\\" + outFileName, item);
                         // Logged after signing, under the output name and the certificate type.
                         rd.WriteFile(outFileName, Convert.ToString(Para.DSCType));
@@ -225,7 +225,7 @@ namespace SignPdf.Security
                     {
                         (sender as BackgroundWorker).ReportProgress(progress);
                         FileInfo FileName = new FileInfo(item.FullName);
-                        string outFileName = (Para.ChkPrefix == true && Para.ChkSuffix == true) ? Para.TxtSuffix + "_" + Path.GetFileNameWithoutExtension(FileName.Name) + "_" + Para.txtPrefix + Path.GetExtension(FileName.Name) : (Para.ChkSuffix == true) ? Para.TxtSuffix + "_" + FileName.Name : (Para.ChkPrefix == true) ? Path.GetFileNameWithoutExtension(FileName.Name) + "_" + Para.txtPrefix + Path.GetExtension(FileName.Name) : FileName.Name;
+                        string outFileName = (Para.ChkPrefix == true && Para.ChkSuffix == true) ? Para.txtPrefix + "_" + Path.GetFileNameWithoutExtension(FileName.Name) + "_" + Para.TxtSuffix + Path.GetExtension(FileName.Name) : (Para.ChkPrefix == true) ? Para.txtPrefix + "_" + FileName.Name : (Para.ChkSuffix == true) ? Path.GetFileNameWithoutExtension(FileName.Name) + "_" + Para.TxtSuffix + Path.GetExtension(FileName.Name) : FileName.Name;
                         SignPdfFile(item.FullName, TargetPath + "\\" + outFileName, item);
                         rd.WriteFile(outFileName, Convert.ToString(Para.DSCType));
                         progress += 1;

@@ -33,6 +33,7 @@ namespace SignPdf.Service
             emailFromAddress = data.FromMail;
             portNumber = Convert.ToInt32(data.Port);
             smtpAddress = data.SMTP;
+            enableSSL = data.SSL;
             // The stored password is encrypted, so it is decrypted here before use.
             password = Component.Core.Encryption.EncrptDecrypt.DecryptStringAES(data.Password);
         }
@@ -65,7 +66,7 @@ namespace SignPdf.Service
             mm.IsBodyHtml = true;
             NetworkCredential NetworkCred = new NetworkCredential(emailFromAddress, password);
             SmtpClient smtp = new SmtpClient(smtpAddress, portNumber);
-            // enableSSL is never changed, so every send uses SSL.
+            // SSL follows the stored setting, which EmailConfig saves.
             smtp.EnableSsl = enableSSL;
             smtp.Credentials = NetworkCred;
             smtp.Send(mm);
