@@ -12,7 +12,7 @@ namespace DigitalSignature
     {
         #region Ghostscript API
         [DllImport("gsdll32.dll", EntryPoint = "gsapi_revision")]
-        private static extern int gsapi_revision(ref GS_Revision pGSRevisionInfo, int intLen);
+        private static extern int gsapi_revision(IntPtr pGSRevisionInfo, int intLen);
 
         [DllImport("gsdll32.dll", EntryPoint = "gsapi_new_instance")]
         private static extern int gsapi_new_instance(out IntPtr pinstance, IntPtr caller_handle);
@@ -59,17 +59,29 @@ namespace DigitalSignature
             OutputFormat = "jpeg";
         }
 
+        /// <summary>
+        /// Ghostscript fills two string pointers and two C longs, which are 4 bytes on Windows and
+        /// pointer-sized elsewhere, so the fields are read one by one.
+        /// </summary>
         public GhostScriptRevision GetRevision()
         {
-            GS_Revision revision = new GS_Revision();
-            gsapi_revision(ref revision, Marshal.SizeOf(revision));
-            return new GhostScriptRevision
+            int longSize = Path.DirectorySeparatorChar == '\\' ? 4 : IntPtr.Size;
+            IntPtr buffer = Marshal.AllocHGlobal(2 * IntPtr.Size + 2 * longSize);
+            try
             {
-                ProductInformation = Marshal.PtrToStringAnsi(revision.strProduct),
-                CopyrightInformations = Marshal.PtrToStringAnsi(revision.strCopyright),
-                intRevision = revision.intRevision,
-                intRevisionDate = revision.intRevisionDate
-            };
+                gsapi_revision(buffer, 2 * IntPtr.Size + 2 * longSize);
+                return new GhostScriptRevision
+                {
+                    ProductInformation = Marshal.PtrToStringAnsi(Marshal.ReadIntPtr(buffer)),
+                    CopyrightInformations = Marshal.PtrToStringAnsi(Marshal.ReadIntPtr(buffer, IntPtr.Size)),
+                    intRevision = Marshal.ReadInt32(buffer, 2 * IntPtr.Size),
+                    intRevisionDate = Marshal.ReadInt32(buffer, 2 * IntPtr.Size + longSize)
+                };
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(buffer);
+            }
         }
 
         /// <summary>
