@@ -43,10 +43,15 @@ namespace DigitalSignature
         #endregion
 
         #region Public method
-        public FileDoamin Invoke(FileDoamin fd)
+        public FileDoamin Invoke(FileDoamin fd, string PdfPassword = null)
         {
             var TargetPath = TempPdf + "/" + fd.FileName ;            
-            this.Process(fd, TargetPath);           
+            // A file that the viewer never laid out has no Page_List: every page is copied then.
+            if (fd.Page_List.Count == 0)
+                using (var reader = string.IsNullOrEmpty(PdfPassword) ? new PdfReader(fd.FullName) : new PdfReader(fd.FullName, new DigitalSign().ConvertToByte(PdfPassword)))
+                    this.Invoke(fd.FullName, reader, TargetPath);
+            else
+                this.Process(fd, TargetPath);           
             fd.TempFullName = TargetPath;
             fd.TempFilePath = TempPdf;
             return fd;

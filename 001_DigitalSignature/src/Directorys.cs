@@ -42,6 +42,7 @@ namespace DigitalSignature
                 if (target != null && target != "")
                 {
                     folder = folder.Split('_')[0];
+                    fol = folder;
 
                     Boolean contuine = true;
                     int i = 0;
@@ -50,7 +51,6 @@ namespace DigitalSignature
                         i += 1;
                         if (!Directory.Exists(target + "//" + fol))
                         {
-                            if (i == 0) fol = folder;
                             contuine = false;
                         }
                         else

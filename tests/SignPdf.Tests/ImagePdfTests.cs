@@ -1,6 +1,7 @@
 using System.IO;
 using DigitalSignature;
 using DigitalSignature.Contract;
+using iTextSharp.text;
 using iTextSharp.text.pdf;
 using Xunit;
 
@@ -11,7 +12,12 @@ namespace SignPdf.Tests
         static void AssertImageOnly(string pdf, int pages)
         {
             Assert.Equal(pages, TestFiles.MarkedPages(pdf).Length);
-            Assert.DoesNotContain("Page text", TestFiles.Run("pdftotext", pdf + " -"));
+            // The temp folder's name holds backslashes that only Mono's own file calls map.
+            string copy = Path.GetTempFileName();
+            File.Copy(pdf, copy, true);
+            string text = TestFiles.Run("pdftotext", copy + " -");
+            Assert.Contains("\f", text);
+            Assert.DoesNotContain("Page text", text);
         }
 
         [Fact]
@@ -42,6 +48,20 @@ namespace SignPdf.Tests
 
             Assert.True(File.Exists(result.TempFullName));
             AssertImageOnly(result.TempFullName, 3);
+        }
+
+        [Fact]
+        public void Invoke_with_a_file_the_viewer_never_opened_copies_every_page_at_its_size()
+        {
+            string folder = TestFiles.NewFolder();
+            FileDoamin fd = TestFiles.MakePdf(folder, "b.pdf", 2, PageSize.A5);
+
+            FileDoamin result = new ConvertImgToPdf().Invoke(fd);
+
+            AssertImageOnly(result.TempFullName, 2);
+            var reader = new PdfReader(result.TempFullName);
+            Assert.Equal(new[] { PageSize.A5.Height, PageSize.A5.Height }, new[] { reader.GetPageSize(1).Height, reader.GetPageSize(2).Height });
+            reader.Close();
         }
     }
 }

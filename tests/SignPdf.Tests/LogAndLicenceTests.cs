@@ -49,11 +49,13 @@ namespace SignPdf.Tests
         }
 
         [Fact]
-        public void DuplicateFolder_gives_the_next_free_numbered_folder()
+        public void DuplicateFolder_keeps_a_free_name_and_numbers_a_taken_one()
         {
             string target = TestFiles.NewFolder();
 
             Assert.Equal("Signed", Directorys.DuplicateFolder("", "Signed"));
+            Assert.Equal("Signed", Directorys.DuplicateFolder(target, "Signed"));
+            Directory.CreateDirectory(Path.Combine(target, "Signed"));
             Assert.Equal("Signed_1", Directorys.DuplicateFolder(target, "Signed"));
             Directory.CreateDirectory(Path.Combine(target, "Signed_1"));
             Assert.Equal("Signed_2", Directorys.DuplicateFolder(target, "Signed_1"));

@@ -23,12 +23,12 @@ namespace SignPdf.Tests
             return folder;
         }
 
-        public static FileDoamin MakePdf(string folder, string name, int pages)
+        public static FileDoamin MakePdf(string folder, string name, int pages, Rectangle size = null)
         {
             string path = Path.Combine(folder, name);
             using (var output = new FileStream(path, FileMode.Create))
             {
-                var document = new Document(PageSize.A4);
+                var document = new Document(size ?? PageSize.A4);
                 PdfWriter.GetInstance(document, output);
                 document.Open();
                 for (int i = 1; i <= pages; i++)

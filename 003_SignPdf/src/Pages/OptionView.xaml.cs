@@ -42,7 +42,7 @@ namespace SignPdf.Pages
 
         public override void OnLoad()
         {
-            // Any value other than Initial is shown as Custom.
+            // Any value other than Default is shown as Custom.
             if (Para.Postion_Type == AttrType.Default)
                 rdb_Default = true;
             else

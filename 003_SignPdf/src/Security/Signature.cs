@@ -113,7 +113,7 @@ namespace SignPdf.Security
                     foreach (FileDoamin item in Para.Sourcefile)
                     {
                         (sender as BackgroundWorker).ReportProgress(progress);
-                        FileDoamin fileDomain = convertImgToPdf.Invoke(item);
+                        FileDoamin fileDomain = convertImgToPdf.Invoke(item, Para.txtPdfPassword);
                         string OutPut = TargetPath + "\\" + item.FileName;
                         // The log entry is written before signing, so it is recorded even when
                         // signing then throws.
@@ -208,7 +208,7 @@ namespace SignPdf.Security
                     foreach (FileDoamin item in Para.Sourcefile)
                     {
                         (sender as BackgroundWorker).ReportProgress(progress);
-                        FileDoamin fileDomain = convertImgToPdf.Invoke(item);
+                        FileDoamin fileDomain = convertImgToPdf.Invoke(item, Para.txtPdfPassword);
                         FileInfo FileName = new FileInfo(item.FullName);
                         // With file a.pdf, txtPrefix "P" and TxtSuffix "S": both options give
                         // P_a_S.pdf, prefix only gives P_a.pdf, and suffix only gives a_S.pdf.
