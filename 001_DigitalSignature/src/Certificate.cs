@@ -142,7 +142,8 @@ namespace DigitalSignature
 
                 CmsSigner signer = new CmsSigner(signerCert)
                 {
-                    IncludeOption = X509IncludeOption.EndCertOnly
+                    IncludeOption = X509IncludeOption.EndCertOnly,
+                    DigestAlgorithm = new Oid("2.16.840.1.101.3.4.2.1")
                 };
                 try
                 {

@@ -50,6 +50,7 @@ namespace DigitalSignature
             stamper.Close();
             reader.Close();
             fout.Close();
+            ImageSource.Close();
         }
         private float GetFontSize(float Height, float Width, Dictionary<string, string> DSCSubject) // DSC Subject value
         {
@@ -231,7 +232,7 @@ namespace DigitalSignature
                             line -= 1;
                         tp.ShowTextAligned(PdfContentByte.ALIGN_LEFT, subjectDetails ?? "", Extraleft, line, 0);
                     }
-                    
+                    tp.EndText();
 
                     //image
                     if (Para.isVisibleBackImage && Para.ImagePath != "" && !Para.isImageAsBackground && Para.ImageAlign != imgAlign.Left)
@@ -262,7 +263,6 @@ namespace DigitalSignature
                             tp.AddImage(image);
                         }
                     }
-                    tp.EndText();
                     r.layer = tp;
                 }
             }
@@ -405,7 +405,7 @@ namespace DigitalSignature
         }
         private void SetSigCryptoFromX509(PdfSignatureAppearance sigAppearance, X509Certificate2 card, Org.BouncyCastle.X509.X509Certificate[] chain)
         {
-            PdfSignature sig = new PdfSignature(PdfName.ADOBE_PPKMS, PdfName.ADBE_PKCS7_SHA1)
+            PdfSignature sig = new PdfSignature(PdfName.ADOBE_PPKMS, PdfName.ADBE_PKCS7_DETACHED)
             {
                 Date = new PdfDate(sigAppearance.SignDate),
                 Name = Para.tCR.GetFieldValue("CN"),
@@ -418,7 +418,6 @@ namespace DigitalSignature
             excluded[PdfName.CONTENTS] = 40962;
             sigAppearance.PreClose(excluded);
 
-            HashAlgorithm sha = new SHA1CryptoServiceProvider();
             Stream s = sigAppearance.GetRangeStream();
             int read = 0;
             byte[] buff = new byte[8192];
@@ -426,10 +425,9 @@ namespace DigitalSignature
             while ((read = s.Read(buff, 0, 8192)) > 0)
             {
                 ms.Write(buff, 0, read);
-                sha.TransformBlock(buff, 0, read, buff, 0);
             }
-            sha.TransformFinalBlock(buff, 0, 0);
-            byte[] signdata = Para.tCR.SignMsg(sha.Hash, card, false);
+            // The signed range itself is signed, detached, with a SHA-256 digest.
+            byte[] signdata = Para.tCR.SignMsg(ms.ToArray(), card, true);
             byte[] paddedSig = new byte[20480];
             System.Array.Copy(signdata, 0, paddedSig, 0, signdata.Length);
             PdfDictionary dic = new PdfDictionary();

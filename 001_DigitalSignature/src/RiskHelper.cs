@@ -33,9 +33,9 @@ namespace DigitalSignature
         }
         public string SetRisk(string TemplateName)
         {
-            // The file name has one-second resolution, so two saves within the same second write
-            // to the same path and the later one replaces the earlier.
-            string path = TemplateDataUrl + "\\" + System.DateTime.Now.ToString("ddMMyyyyHHmmss") + ".json";
+            // The file name runs to the millisecond, so two saves within one second get their own
+            // data files.
+            string path = TemplateDataUrl + "\\" + System.DateTime.Now.ToString("ddMMyyyyHHmmssfff") + ".json";
             try
             {
                 Risk risk = new Risk();

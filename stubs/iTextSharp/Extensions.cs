@@ -66,7 +66,7 @@ namespace iTextSharp.text.pdf
         extension(PdfName)
         {
             public static PdfName ADOBE_PPKMS => PdfName.AdobePpkms;
-            public static PdfName ADBE_PKCS7_SHA1 => PdfName.AdbePkcs7Sha1;
+            public static PdfName ADBE_PKCS7_DETACHED => PdfName.AdbePkcs7Detached;
             public static PdfName CONTENTS => PdfName.Contents;
         }
 

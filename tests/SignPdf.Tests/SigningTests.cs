@@ -43,6 +43,7 @@ namespace SignPdf.Tests
 
             string report = TestFiles.Run("pdfsig", output);
             Assert.Contains("Signature is Valid", report);
+            Assert.Contains("Signing Hash Algorithm: SHA-256", report);
             Assert.Equal(new[] { 1, 3 }, TestFiles.MarkedPages(output));
             Assert.Contains("Digitally signed by Test Signer", TestFiles.Run("pdftotext", output + " -"));
         }
