@@ -239,6 +239,7 @@ namespace SignPdf.Pages
                 // bound fields refresh.
                 Sourcelist = Para.Sourcefile;
                 Filter_Sourcelist = Para.Sourcefile;
+                FilterFile = _FilterFile;
                 Para = Para;
                 if (FoundDupl.Count > 0)
                     CMessageBox.Show("One or more files with the same name already added.");

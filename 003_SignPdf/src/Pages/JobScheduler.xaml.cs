@@ -22,8 +22,8 @@ namespace SignPdf.Pages
 
         void RemoveFile()
         {
-            // Installs and starts the Windows service "SignRoboAuto" from a fixed executable path.
-            ServicesInstaller.InstallAndStart("SignRoboAuto", "SignRobo Auto", @"D:\Developments\SignRobo\Development\Code\SignPdf.Service\bin\Debug\SignPdf.Service.exe");
+            // Installs and starts the Windows service "SignRoboAuto" from SignPdf.Service.exe in the app's folder.
+            ServicesInstaller.InstallAndStart("SignRoboAuto", "SignRobo Auto", System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "SignPdf.Service.exe"));
         }
     }
 }

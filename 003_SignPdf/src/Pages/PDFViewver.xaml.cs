@@ -184,8 +184,9 @@ namespace SignPdf.Pages
                 ProcessPdf(Pdffile_List);
                 PageListBind(Pdfviewrbpagebutton);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                CMessageBox.Show(ex.Message);
             }
         }
 
@@ -356,7 +357,7 @@ namespace SignPdf.Pages
             try
             {
                 //clear existing rectangle if any
-                PageCanvas.Children.RemoveRange(1, PageCanvas.Children.Count);
+                PageCanvas.Children.RemoveRange(1, PageCanvas.Children.Count - 1);
                 //clear existing rectangle & shape object if any
                 canvas.Children.RemoveRange(0, canvas.Children.Count);
                 //set all control object empty
@@ -396,8 +397,9 @@ namespace SignPdf.Pages
                 canvas.Children.Add(ShapeEditorControl);
                 PageCanvas.Children.Add(canvas);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                CMessageBox.Show(ex.Message);
             }
 
         }

@@ -129,8 +129,7 @@ namespace SignPdf.Pages
                 if (_SelectRestImageCommand == null)
                     _SelectRestImageCommand = new DelegateCommand(() =>
                     {
-                        // An empty string means no image, the same value a cancelled picker
-                        // leaves.
+                        // An empty string means no image.
                         Para.ImagePath = "";
                         Para = Para;
                     });
@@ -148,8 +147,8 @@ namespace SignPdf.Pages
                     {
                         var dialog = new OpenFileDialog();
                         dialog.Filter = "Image Files|*.jpg;*.png;*.gif;*.bmp";
-                        // Cancelling the dialog also clears any image chosen before.
-                        Para.ImagePath = dialog.ShowDialog() == true ? dialog.FileName : "";
+                        // Cancelling the dialog keeps any image chosen before.
+                        if (dialog.ShowDialog() == true) Para.ImagePath = dialog.FileName;
                         Para = Para;
                     });
                 return _selectImageCommand;

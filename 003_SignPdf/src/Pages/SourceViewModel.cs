@@ -57,6 +57,8 @@ namespace SignPdf.Pages
         public override void OnLoad()
         {
             Load_Templates();
+            // Copied before the radios are set, as their OnLeave writes it back to Para.
+            txtPdfPassword = Para.txtPdfPassword;
 
             // Each radio setter calls OnLeave, so setting one here runs OnLeave straight away.
             if (Para.DSCType == CertificateType.PFX)
@@ -68,7 +70,6 @@ namespace SignPdf.Pages
 
             // Txtfolder is recomputed from the target path wherever that path may have changed.
             Para.Txtfolder = DigitalSignature.Directorys.DuplicateFolder(Para.txtTargetpath, Para.Txtfolder);
-            txtPdfPassword = Para.txtPdfPassword;
             Para = Para;
         }
         public override void OnLeave(LeavingPageEventArgs args)

@@ -44,19 +44,19 @@ namespace SignPdf.Service
             mm.From = new MailAddress(emailFromAddress);
             if (sendEmails.To != null)
             {
-                // Address lists are separated by ';'. An empty entry, such as one left by a
-                // trailing ';', makes Add throw.
-                foreach (string to in sendEmails.To.Split(';'))
+                // Address lists are separated by ';'. Empty entries, such as one left by a
+                // trailing ';', are skipped.
+                foreach (string to in sendEmails.To.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
                     mm.To.Add(to);
             }
             if (sendEmails.Cc != null)
             {
-                foreach (string cc in sendEmails.Cc.Split(';'))
+                foreach (string cc in sendEmails.Cc.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
                     mm.CC.Add(cc);
             }
             if (sendEmails.Bcc != null)
             {
-                foreach (string bcc in sendEmails.Bcc.Split(';'))
+                foreach (string bcc in sendEmails.Bcc.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
                     mm.Bcc.Add(bcc);
             }
             foreach (FileDoamin item in sendEmails.Attechment)
@@ -70,6 +70,7 @@ namespace SignPdf.Service
             smtp.EnableSsl = enableSSL;
             smtp.Credentials = NetworkCred;
             smtp.Send(mm);
+            mm.Dispose();
         }
     }
 }
