@@ -8,9 +8,9 @@ namespace DigitalSignature
 {
     public class Certificate
     {
-        X509Certificate2 card1;
+        X509Certificate2 selectedCard;
         protected X509Certificate2 card;
-        protected X509CertificateParser objAsymmetricKeyParameter;
+        protected X509CertificateParser certificateParser;
         protected Org.BouncyCastle.X509.X509Certificate[] chain;
 
         public Certificate()
@@ -43,7 +43,7 @@ namespace DigitalSignature
         ~Certificate()
         {
             this.card = null;
-            this.objAsymmetricKeyParameter = null;
+            this.certificateParser = null;
             chain = null;
         }
 
@@ -69,8 +69,7 @@ namespace DigitalSignature
         {
             try
             {
-                IntPtr aa = System.IntPtr.Zero;
-                return new Certificate(aa);
+                return new Certificate(IntPtr.Zero);
             }
             catch
             {
@@ -85,7 +84,7 @@ namespace DigitalSignature
             X509Certificate2Collection certificates = store.Certificates;
 
             this.card = null;
-            card1 = null;
+            selectedCard = null;
 
             X509Certificate2Collection certificate2s = X509Certificate2UI.SelectFromCollection(certificates, "Certificates", "Select one to sign", X509SelectionFlag.SingleSelection, hwndParent);
 
@@ -94,10 +93,10 @@ namespace DigitalSignature
             enumerator.MoveNext();
             this.card = enumerator.Current;
 
-            this.objAsymmetricKeyParameter = new X509CertificateParser();
-            this.chain = new Org.BouncyCastle.X509.X509Certificate[] { this.objAsymmetricKeyParameter.ReadCertificate(card.RawData) };            
+            this.certificateParser = new X509CertificateParser();
+            this.chain = new Org.BouncyCastle.X509.X509Certificate[] { this.certificateParser.ReadCertificate(card.RawData) };            
 
-            card1 = this.card;
+            selectedCard = this.card;
 
             store.Close();
         }
@@ -123,11 +122,11 @@ namespace DigitalSignature
                         for (int j = 0; j < certs.Count; j++)
                         {
                             enumer.MoveNext();
-                            if (enumer.Current.SerialNumber != card1.SerialNumber) continue;
+                            if (enumer.Current.SerialNumber != selectedCard.SerialNumber) continue;
 
                             this.card = enumer.Current;
-                            this.objAsymmetricKeyParameter = new X509CertificateParser();
-                            this.chain = new Org.BouncyCastle.X509.X509Certificate[] { this.objAsymmetricKeyParameter.ReadCertificate(card.RawData) };
+                            this.certificateParser = new X509CertificateParser();
+                            this.chain = new Org.BouncyCastle.X509.X509Certificate[] { this.certificateParser.ReadCertificate(card.RawData) };
 
                             break;
                         }
@@ -168,7 +167,7 @@ namespace DigitalSignature
 
         public X509Certificate2 Card { get { return this.card; } }
 
-        public X509CertificateParser AsymmetricKeyParameter1 { get { return this.objAsymmetricKeyParameter; } }
+        public X509CertificateParser CertificateParser { get { return this.certificateParser; } }
 
         public string GetFieldValue(string FieldID)
         {
@@ -192,10 +191,10 @@ namespace DigitalSignature
                 enu.MoveNext();
                 this.card = enu.Current;
 
-                this.objAsymmetricKeyParameter = new X509CertificateParser();
-                this.chain = new Org.BouncyCastle.X509.X509Certificate[] { this.objAsymmetricKeyParameter.ReadCertificate(card.RawData) };
+                this.certificateParser = new X509CertificateParser();
+                this.chain = new Org.BouncyCastle.X509.X509Certificate[] { this.certificateParser.ReadCertificate(card.RawData) };
 
-                card1 = this.card;
+                selectedCard = this.card;
             }
             catch
             {

@@ -28,8 +28,6 @@ namespace DigitalSignature
             TempPdf = Directorys.Create_Directory(folderPath + "Temp/pdf");
             foreach (var Dir in new DirectoryInfo(folderPath + "/Temp").GetDirectories())            
                 this.Delete(Dir);
-                        
-            return;
         }
         #endregion
 
@@ -125,7 +123,6 @@ namespace DigitalSignature
         {
             var OutputPath = Directorys.Create_Directory(TempImg + @"/" + index.ToString());
 
-            Boolean Rs = false;
             converter.RenderingThreads = -1;
             converter.TextAlphaBit = 4;
             converter.OutputToMultipleFile = true;
@@ -134,9 +131,9 @@ namespace DigitalSignature
             converter.GraphicsAlphaBit = 4;
             converter.OutputFormat = "jpeg";
 
-            var fi = new FileInfo(Convert.ToString(filename));           
+            var fi = new FileInfo(filename);           
             string OutputFilePath = string.Format("{0}\\{1}", OutputPath, ".jpg");
-            Rs = converter.Convert(fi.FullName, OutputFilePath);
+            converter.Convert(fi.FullName, OutputFilePath);
 
             return OutputPath;
         }
@@ -145,7 +142,6 @@ namespace DigitalSignature
         {
             var OutputPath = Directorys.Create_Directory(TempImg + @"/" + index.ToString());
 
-            Boolean Rs = false;
             converter.RenderingThreads = -1;
             converter.TextAlphaBit = 4;
             converter.OutputToMultipleFile = true;
@@ -154,9 +150,9 @@ namespace DigitalSignature
             converter.GraphicsAlphaBit = 4;
             converter.OutputFormat = "jpeg";
 
-            var fi = new FileInfo(Convert.ToString(filename));
+            var fi = new FileInfo(filename);
             string OutputFilePath = string.Format("{0}\\{1}", OutputPath, ".jpg");
-            Rs = converter.Convert(fi.FullName, OutputFilePath);
+            converter.Convert(fi.FullName, OutputFilePath);
             return OutputPath;
         }
                

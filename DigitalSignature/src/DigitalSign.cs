@@ -130,7 +130,7 @@ namespace DigitalSignature
                     {
                         iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(Para.ImagePath);
                         if (Para.ImagePosition == imgPosition.Stretch)
-                            image.ScaleToFit(tp.Width, (float)(top - 10));
+                            image.ScaleToFit(tp.Width, top - 10);
                         else if (Para.ImagePosition == imgPosition.AutoFit)
                         {
                             float minValue = Math.Min(tp.Width, tp.Height);
@@ -141,9 +141,9 @@ namespace DigitalSignature
                         if (Para.ImageAlign == imgAlign.Left)
                             image.SetAbsolutePosition(0, 0);
                         else if(Para.ImageAlign == imgAlign.Center)
-                            image.SetAbsolutePosition((float)((tp.Width - image.ScaledWidth) / 2), 0);
+                            image.SetAbsolutePosition((tp.Width - image.ScaledWidth) / 2, 0);
                         else
-                            image.SetAbsolutePosition((float)(tp.Width - image.ScaledWidth), 0);
+                            image.SetAbsolutePosition(tp.Width - image.ScaledWidth, 0);
 
                         image.Alignment = Element.ALIGN_CENTER;
                         tp.AddImage(image);
@@ -175,7 +175,6 @@ namespace DigitalSignature
                             tp.ShowTextAligned(PdfContentByte.ALIGN_LEFT, SerialNoPostalCode, Extraleft, line, 0);
                         }
                     }
-                    BaseFont bf2 = BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false);
                     if (Attr.isVisibleSerialNo)
                     {
                         tp.SetFontAndSize(bf, fontsize);
@@ -245,7 +244,7 @@ namespace DigitalSignature
                         {
                             iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(Para.ImagePath);
                             if (Para.ImagePosition == imgPosition.Stretch)
-                                image.ScaleToFit(tp.Width, (float)(topleft - 10));
+                                image.ScaleToFit(tp.Width, topleft - 10);
                             else if (Para.ImagePosition == imgPosition.AutoFit)
                             {
                                 float minValue = Math.Min(tp.Width, tp.Height);
@@ -256,7 +255,7 @@ namespace DigitalSignature
                             if (Para.ImageAlign == imgAlign.Left)
                                 image.SetAbsolutePosition(0, 0);
                             else if (Para.ImageAlign == imgAlign.Center)
-                                image.SetAbsolutePosition((float)((tp.Width - image.ScaledWidth) / 2), 0);
+                                image.SetAbsolutePosition((tp.Width - image.ScaledWidth) / 2, 0);
                             else
                                 image.SetAbsolutePosition(tp.Width - image.ScaledWidth, 0);
                             image.Alignment = Element.ALIGN_CENTER;

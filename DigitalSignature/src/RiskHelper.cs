@@ -204,11 +204,9 @@ namespace DigitalSignature
             byte[] bPass = new byte[cVal.Length];
             for (int i = 0; i < cVal.Length; i++)
             {
-                char c = cVal[i];
                 // Each char is cut to its low 8 bits, so 'é' (U+00E9) becomes 0xE9, and characters
                 // above U+00FF lose their upper bits.
-                byte cbyte = (byte)c;
-                bPass[i] = cbyte;
+                bPass[i] = (byte)cVal[i];
             }
             return bPass;
         }
@@ -218,8 +216,8 @@ namespace DigitalSignature
             {
                 // The same password is used for every source file.
                 PdfReader pdfReader = (parameters.txtPdfPassword == "" || parameters.txtPdfPassword == null) ?
-                    new PdfReader(System.Convert.ToString(fd.FullName)) :
-                    new PdfReader(System.Convert.ToString(fd.FullName), ConvertToByte(parameters.txtPdfPassword));
+                    new PdfReader(fd.FullName) :
+                    new PdfReader(fd.FullName, ConvertToByte(parameters.txtPdfPassword));
                 fd.MaxPageNumber = pdfReader.NumberOfPages;
 
                 if (fd.Page_List.Count == 0)
@@ -261,7 +259,7 @@ namespace DigitalSignature
                 // New ids are one above the current maximum, so gaps stay unused: ids 1, 2 and 5
                 // give 6. Deleting the highest entry lets its id be given out again.
                 template.Id = t_list.Count == 0 ? 1 : t_list.Max(e => e.Id) + 1;
-                template.Createdon = System.DateTime.Now; ;
+                template.Createdon = System.DateTime.Now;
                 if (template.Url != null)
                 {
                     t_list.Add(template);
