@@ -78,10 +78,14 @@ namespace SignPdf.Pages
             ddlprimryfile.SelectedValue = PrimryFileIndex;
             foreach (FileDoamin item in Pdffile_List)
             {
-                PdfReader reader1 = null;
+                PdfReader reader;
                 // The password goes through ConvertToByte, which keeps only the low 8 bits of each
                 // char. Example: "A" becomes 65. Characters above U+00FF lose their high byte.
-                if (_Para.txtPdfPassword == "" || _Para.txtPdfPassword == null) reader1 = new PdfReader(item.FullName.ToString()); else reader1 = new PdfReader(item.FullName.ToString(), ConvertToByte(_Para.txtPdfPassword)); item.MaxPageNumber = reader1.NumberOfPages;
+                if (_Para.txtPdfPassword == "" || _Para.txtPdfPassword == null)
+                    reader = new PdfReader(item.FullName);
+                else
+                    reader = new PdfReader(item.FullName, ConvertToByte(_Para.txtPdfPassword));
+                item.MaxPageNumber = reader.NumberOfPages;
                 #region Add Page list
                 // The list is built only once per file, so rectangles already edited survive
                 // reopening the viewer.
@@ -102,13 +106,13 @@ namespace SignPdf.Pages
                             PageName = "Page " + (pageno + 1),
                             PagePath = Datapath,
                             rects = rects,
-                            Rectangle = reader1.GetPageSize(pageno + 1)
+                            Rectangle = reader.GetPageSize(pageno + 1)
                         };
                         item.Page_List.Add(pageLists);
                     }
                 }
                 #endregion
-                reader1.Close();
+                reader.Close();
             }
             Printpdf();
         }
@@ -194,108 +198,116 @@ namespace SignPdf.Pages
         {
             IList<PdfPagesList> pages = new List<PdfPagesList>();
             int tid = 0;
-            int cpno = 0;
-            PageLists pl = Pdffile_List[FID].Page_List.Where(e => e.Index == CurIndex).SingleOrDefault();			if (pl != null) cpno = pl.PageNumber;
-			// The grid shows four pages per row to match the four DataGrid columns. cxpno is 0
-			// when no default page is typed. Example: 10 pages give 3 rows, and slots 3 and 4 of
-			// the last row are hidden.
-			int cxpno = txtDefaultpageno.Text.Trim() == "" ? 0 : Convert.ToInt32(txtDefaultpageno.Text.Trim()); for (int i = 0; i < Pdffile_List[FID].Page_List.Count; i = i + 4)			{ PdfPagesList ss = new PdfPagesList
+            int currentPageNumber = 0;
+            PageLists currentPage = Pdffile_List[FID].Page_List.Where(e => e.Index == CurIndex).SingleOrDefault();
+            if (currentPage != null) currentPageNumber = currentPage.PageNumber;
+            // The grid shows four pages per row to match the four DataGrid columns.
+            // defaultPageNumber is 0 when no default page is typed. Example: 10 pages give 3 rows,
+            // and slots 3 and 4 of the last row are hidden.
+            int defaultPageNumber = txtDefaultpageno.Text.Trim() == "" ? 0 : Convert.ToInt32(txtDefaultpageno.Text.Trim());
+            for (int i = 0; i < Pdffile_List[FID].Page_List.Count; i = i + 4)
+            {
+                PdfPagesList row = new PdfPagesList
                 {
                     Tid = tid
-                }; 
+                };
                 #region List 1
 
                 if (i < Pdffile_List[FID].Page_List.Count)
                 {
                     if (i < Pdffile_List[FID].Page_List.Count)
                     {
-                        ss.Index1 = i;
-                        ss.PageNumber1 = Pdffile_List[FID].Page_List[i].PageNumber;
-                        ss.Enable1 = Pdffile_List[FID].Page_List[i].Enable;
-                        ss.Visible1 = "Visible";
-                        ss.color1 = "#CECECE";
-                        ss.Fontcolor1 = "#000000";
-						// The default-page colour wins over the current-page colour when both are
-						// the same page.
-						if (cxpno == Pdffile_List[FID].Page_List[i].PageNumber) { ss.color1 = "#C64B14"; ss.Fontcolor1 = "#000000"; }						else if (cpno == Pdffile_List[FID].Page_List[i].PageNumber) { ss.color1 = "#8522BD"; ss.Fontcolor1 = "#FFFFFF"; }
-					}
+                        row.Index1 = i;
+                        row.PageNumber1 = Pdffile_List[FID].Page_List[i].PageNumber;
+                        row.Enable1 = Pdffile_List[FID].Page_List[i].Enable;
+                        row.Visible1 = "Visible";
+                        row.color1 = "#CECECE";
+                        row.Fontcolor1 = "#000000";
+                        // The default-page colour wins over the current-page colour when both are
+                        // the same page.
+                        if (defaultPageNumber == Pdffile_List[FID].Page_List[i].PageNumber) { row.color1 = "#C64B14"; row.Fontcolor1 = "#000000"; }
+                        else if (currentPageNumber == Pdffile_List[FID].Page_List[i].PageNumber) { row.color1 = "#8522BD"; row.Fontcolor1 = "#FFFFFF"; }
+                    }
                     else
                     {
-                        ss.Index1 = i;
-                        ss.PageNumber1 = 0;
-                        ss.Enable1 = false;
-                        ss.Visible1 = "Hidden";
-                        ss.color1 = "#CECECE";
-                        ss.Fontcolor1 = "#000000";
+                        row.Index1 = i;
+                        row.PageNumber1 = 0;
+                        row.Enable1 = false;
+                        row.Visible1 = "Hidden";
+                        row.color1 = "#CECECE";
+                        row.Fontcolor1 = "#000000";
                     }
                     #endregion
                     #region List 2
                     int x2 = i + 1;
                     if (x2 < Pdffile_List[FID].Page_List.Count)
                     {
-                        ss.Index2 = x2;
-                        ss.PageNumber2 = Pdffile_List[FID].Page_List[x2].PageNumber;
-                        ss.Enable2 = Pdffile_List[FID].Page_List[x2].Enable;
-                        ss.Visible2 = "Visible";
-                        ss.color2 = "#CECECE";
-                        ss.Fontcolor2 = "#000000";
-						if (cxpno == Pdffile_List[FID].Page_List[x2].PageNumber) { ss.color2 = "#C64B14"; ss.Fontcolor2 = "#000000"; } else if (cpno == Pdffile_List[FID].Page_List[x2].PageNumber) { ss.color2 = "#8522BD"; ss.Fontcolor2 = "#FFFFFF"; }
-					}
+                        row.Index2 = x2;
+                        row.PageNumber2 = Pdffile_List[FID].Page_List[x2].PageNumber;
+                        row.Enable2 = Pdffile_List[FID].Page_List[x2].Enable;
+                        row.Visible2 = "Visible";
+                        row.color2 = "#CECECE";
+                        row.Fontcolor2 = "#000000";
+                        if (defaultPageNumber == Pdffile_List[FID].Page_List[x2].PageNumber) { row.color2 = "#C64B14"; row.Fontcolor2 = "#000000"; }
+                        else if (currentPageNumber == Pdffile_List[FID].Page_List[x2].PageNumber) { row.color2 = "#8522BD"; row.Fontcolor2 = "#FFFFFF"; }
+                    }
                     else
                     {
-                        ss.Index2 = x2;
-                        ss.PageNumber2 = 0;
-                        ss.Enable2 = false;
-                        ss.Visible2 = "Hidden";
-                        ss.color2 = "#CECECE";
-                        ss.Fontcolor2 = "#000000";
+                        row.Index2 = x2;
+                        row.PageNumber2 = 0;
+                        row.Enable2 = false;
+                        row.Visible2 = "Hidden";
+                        row.color2 = "#CECECE";
+                        row.Fontcolor2 = "#000000";
                     }
                     #endregion
                     #region List 3
                     int x3 = x2 + 1;
                     if (x3 < Pdffile_List[FID].Page_List.Count)
                     {
-                        ss.Index3 = x3;
-                        ss.PageNumber3 = Pdffile_List[FID].Page_List[x3].PageNumber;
-                        ss.Enable3 = Pdffile_List[FID].Page_List[x3].Enable;
-                        ss.Visible3 = "Visible";
-                        ss.color3 = "#CECECE";
-                        ss.Fontcolor3 = "#000000";
-						if (cxpno == Pdffile_List[FID].Page_List[x3].PageNumber) { ss.color3 = "#C64B14"; ss.Fontcolor3 = "#000000"; } else if (cpno == Pdffile_List[FID].Page_List[x3].PageNumber) { ss.color3 = "#8522BD"; ss.Fontcolor3 = "#FFFFFF"; }
-					}
+                        row.Index3 = x3;
+                        row.PageNumber3 = Pdffile_List[FID].Page_List[x3].PageNumber;
+                        row.Enable3 = Pdffile_List[FID].Page_List[x3].Enable;
+                        row.Visible3 = "Visible";
+                        row.color3 = "#CECECE";
+                        row.Fontcolor3 = "#000000";
+                        if (defaultPageNumber == Pdffile_List[FID].Page_List[x3].PageNumber) { row.color3 = "#C64B14"; row.Fontcolor3 = "#000000"; }
+                        else if (currentPageNumber == Pdffile_List[FID].Page_List[x3].PageNumber) { row.color3 = "#8522BD"; row.Fontcolor3 = "#FFFFFF"; }
+                    }
                     else
                     {
-                        ss.Index3 = x3;
-                        ss.PageNumber3 = 0;
-                        ss.Enable3 = false;
-                        ss.Visible3 = "Hidden";
-                        ss.color3 = "#CECECE";
-                        ss.Fontcolor3 = "#000000";
+                        row.Index3 = x3;
+                        row.PageNumber3 = 0;
+                        row.Enable3 = false;
+                        row.Visible3 = "Hidden";
+                        row.color3 = "#CECECE";
+                        row.Fontcolor3 = "#000000";
                     }
                     #endregion
                     #region List 4
                     int x4 = x3 + 1;
                     if (x4 < Pdffile_List[FID].Page_List.Count)
                     {
-                        ss.Index4 = x4;
-                        ss.PageNumber4 = Pdffile_List[FID].Page_List[x4].PageNumber;
-                        ss.Enable4 = Pdffile_List[FID].Page_List[x4].Enable;
-                        ss.Visible4 = "Visible";
-                        ss.color4 = "#CECECE";
-                        ss.Fontcolor4 = "#000000";
-						if (cxpno == Pdffile_List[FID].Page_List[x4].PageNumber) { ss.color4 = "#C64B14"; ss.Fontcolor4 = "#000000"; } else if (cpno == Pdffile_List[FID].Page_List[x4].PageNumber) { ss.color4 = "#8522BD"; ss.Fontcolor4 = "#FFFFFF"; }
-					}
+                        row.Index4 = x4;
+                        row.PageNumber4 = Pdffile_List[FID].Page_List[x4].PageNumber;
+                        row.Enable4 = Pdffile_List[FID].Page_List[x4].Enable;
+                        row.Visible4 = "Visible";
+                        row.color4 = "#CECECE";
+                        row.Fontcolor4 = "#000000";
+                        if (defaultPageNumber == Pdffile_List[FID].Page_List[x4].PageNumber) { row.color4 = "#C64B14"; row.Fontcolor4 = "#000000"; }
+                        else if (currentPageNumber == Pdffile_List[FID].Page_List[x4].PageNumber) { row.color4 = "#8522BD"; row.Fontcolor4 = "#FFFFFF"; }
+                    }
                     else
                     {
-                        ss.Index4 = x4;
-                        ss.PageNumber4 = 0;
-                        ss.Enable4 = false;
-                        ss.Visible4 = "Hidden";
-                        ss.color4 = "#CECECE";
-                        ss.Fontcolor4 = "#000000";
+                        row.Index4 = x4;
+                        row.PageNumber4 = 0;
+                        row.Enable4 = false;
+                        row.Visible4 = "Hidden";
+                        row.color4 = "#CECECE";
+                        row.Fontcolor4 = "#000000";
                     }
                     #endregion
-                    pages.Add(ss);
+                    pages.Add(row);
                     tid = tid + 1;
                 }
                 else
@@ -325,8 +337,8 @@ namespace SignPdf.Pages
             // The rendered image is shown at 1/1.76 of its pixel size, and this becomes the canvas
             // size that all rectangle maths uses. Example: a 2096 x 2964 image gives a 1191 x 1684
             // canvas.
-            desiredWidth = Convert.ToInt32((Convert.ToDouble(img.Width) / 1.76));
-            desiredHeight = Convert.ToInt32((Convert.ToDouble(img.Height) / 1.76));
+            desiredWidth = Convert.ToInt32(img.Width / 1.76);
+            desiredHeight = Convert.ToInt32(img.Height / 1.76);
             PageImage.Width = desiredWidth;
             PageImage.Height = desiredHeight;
             PageCanvas.Width = desiredWidth;
@@ -336,7 +348,7 @@ namespace SignPdf.Pages
         }
         private string ConvertToImage(int pagenumber)
         {
-            FileInfo fileinfo = new FileInfo(Pdffile_List[FID].FullName.ToString());
+            FileInfo fileinfo = new FileInfo(Pdffile_List[FID].FullName);
             imgToPdf.PDFQuality = _Para.PDFQuality;
             // Images are cached per file under a folder named by FID, the file's position in
             // Pdffile_List.
@@ -375,15 +387,15 @@ namespace SignPdf.Pages
                 TxtHeight.Text = Convert.ToString(Pdffile_List[FID].Page_List[CurIndex].rects[0].Height);
                 TxtWidth.Text = Convert.ToString(Pdffile_List[FID].Page_List[CurIndex].rects[0].Width);
                 //set rect color, stroke & point
-                redRectangle.Width = Convert.ToDouble(width);
-                redRectangle.Height = Convert.ToDouble(height);
+                redRectangle.Width = width;
+                redRectangle.Height = height;
                 redRectangle.Stroke = new SolidColorBrush(Colors.Black);
                 redRectangle.Fill = new SolidColorBrush(Color.FromRgb(133, 34, 189));
-                Canvas.SetLeft(redRectangle, Convert.ToDouble(left));
+                Canvas.SetLeft(redRectangle, left);
                 // PDF rectangles count Bottom up from the page foot, but a WPF canvas counts Top
                 // down from its head, so Top = desiredHeight - bottom - height. Example:
                 // desiredHeight 842, bottom 100, height 50 gives Top 692.
-                Canvas.SetTop(redRectangle, Convert.ToDouble(desiredHeight - bottom - height));
+                Canvas.SetTop(redRectangle, desiredHeight - bottom - height);
                 //add event
                 canvas.MouseLeftButtonDown += MainArea_MouseLeftButtonDown;
                 // Leaving the inner canvas saves the rectangle's current position through
@@ -391,8 +403,8 @@ namespace SignPdf.Pages
                 canvas.MouseLeave += Canvas_MouseMove;
                 redRectangle.MouseLeftButtonDown += Shape_MouseLeftButtonDown;
                 //create canvas panel
-                ShapeEditorControl.Height = Convert.ToDouble(height);
-                ShapeEditorControl.Width = Convert.ToDouble(width);
+                ShapeEditorControl.Height = height;
+                ShapeEditorControl.Width = width;
                 canvas.Children.Add(redRectangle);
                 canvas.Children.Add(ShapeEditorControl);
                 PageCanvas.Children.Add(canvas);
@@ -455,8 +467,8 @@ namespace SignPdf.Pages
             Pdffile_List[FID].Page_List[CurIndex].rects[0].Width = Convert.ToInt32(TxtWidth.Text);
             CreateDynamicCanvasPanel(0);
             BindData(CurIndex);
-            Templates addUser = new Templates(_Para);
-            addUser.ShowDialog();
+            Templates templates = new Templates(_Para);
+            templates.ShowDialog();
         }
         private void OnCloseClick(object sender, RoutedEventArgs e)
         {
@@ -503,7 +515,7 @@ namespace SignPdf.Pages
                     // This is the inverse of the placement in CreateDynamicCanvasPanel, turning
                     // the dragged canvas Top back into a PDF Bottom. Example: desiredHeight 842,
                     // Top 692, height 50 gives Bottom 100.
-                    Pdffile_List[FID].Page_List[index].rects[0].Bottom = Convert.ToInt32((desiredHeight - redRectangle.Height - Canvas.GetTop(redRectangle)));
+                    Pdffile_List[FID].Page_List[index].rects[0].Bottom = Convert.ToInt32(desiredHeight - redRectangle.Height - Canvas.GetTop(redRectangle));
                     Pdffile_List[FID].Page_List[index].rects[0].Height = Convert.ToInt32(redRectangle.Height);
                     Pdffile_List[FID].Page_List[index].rects[0].Left = Convert.ToInt32(Canvas.GetLeft(redRectangle));
                     Pdffile_List[FID].Page_List[index].rects[0].Width = Convert.ToInt32(redRectangle.Width);
@@ -599,7 +611,7 @@ namespace SignPdf.Pages
                 CurIndex = Pdffile_List[FID].Page_List.Where(t => t.PageNumber == Convert.ToInt32(Page)).SingleOrDefault().Index;
                 ProcessPdf(Pdffile_List);
                 PageListBind();
-             }
+            }
             catch (Exception ex)
             {
                 CMessageBox.Show(ex.Message);
@@ -641,118 +653,119 @@ namespace SignPdf.Pages
         private string MultiPages(string page)
         {
             // The stored box text is blanked, so only the Custom and Advanced cases keep it.
-            int NumberOfPages = 0; pdfviewtextboxvalue = "";
+            pdfviewtextboxvalue = "";
 
-            NumberOfPages = Pdffile_List[FID].MaxPageNumber;
-            string tp = "0";
-            PageLists resultpag = new PageLists();
+            int NumberOfPages = Pdffile_List[FID].MaxPageNumber;
+            string pageNumbers = "0";
+            PageLists shownPage = new PageLists();
             int start = 0;
             switch (page)
             {
-                case "First" :
-                    tp = "1";
-                    resultpag = Pdffile_List[FID].Page_List.Where(t => t.PageNumber == Convert.ToInt32(1)).SingleOrDefault();
+                case "First":
+                    pageNumbers = "1";
+                    shownPage = Pdffile_List[FID].Page_List.Where(t => t.PageNumber == 1).SingleOrDefault();
                     // BindData must run before CurIndex moves, so the rectangle drawn on the old
                     // page is saved to that page and not to the new one. The same order holds in
                     // every case below and in btnGetPage_Click.
                     BindData(CurIndex);
-                    CurIndex = resultpag.Index;
+                    CurIndex = shownPage.Index;
                     ProcessPdf(Pdffile_List);
                     break;
                 case "Last":
-                    tp = Convert.ToString(NumberOfPages);
-                    resultpag = Pdffile_List[FID].Page_List.Where(t => t.PageNumber == Convert.ToInt32(NumberOfPages)).SingleOrDefault();
+                    pageNumbers = Convert.ToString(NumberOfPages);
+                    shownPage = Pdffile_List[FID].Page_List.Where(t => t.PageNumber == NumberOfPages).SingleOrDefault();
                     BindData(CurIndex);
-                    CurIndex = resultpag.Index;
+                    CurIndex = shownPage.Index;
                     ProcessPdf(Pdffile_List);
                     break;
                 case "Both":
-                    tp = "1," + Convert.ToString(NumberOfPages);
-                    resultpag = Pdffile_List[FID].Page_List.Where(t => t.PageNumber == Convert.ToInt32(1)).SingleOrDefault();
+                    pageNumbers = "1," + Convert.ToString(NumberOfPages);
+                    shownPage = Pdffile_List[FID].Page_List.Where(t => t.PageNumber == 1).SingleOrDefault();
                     BindData(CurIndex);
-                    CurIndex = resultpag.Index;
+                    CurIndex = shownPage.Index;
                     ProcessPdf(Pdffile_List);
                     break;
                 case "All":
-                    tp = "0";
+                    pageNumbers = "0";
                     for (int i = 1; i <= NumberOfPages; i++)
                     {
-                        // tp already starts as "0", so the result always leads with a 0 that
-                        // matches no page. Example: 3 pages give "0,1,2,3". PageListBind ignores
-                        // the 0.
-                        tp = tp + (tp == "" ? "" : ",") + i;
+                        // pageNumbers already starts as "0", so the result always leads with a 0
+                        // that matches no page. Example: 3 pages give "0,1,2,3". PageListBind
+                        // ignores the 0.
+                        pageNumbers = pageNumbers + (pageNumbers == "" ? "" : ",") + i;
                     }
-                    resultpag = Pdffile_List[FID].Page_List.Where(t => t.PageNumber == Convert.ToInt32(1)).SingleOrDefault();
+                    shownPage = Pdffile_List[FID].Page_List.Where(t => t.PageNumber == 1).SingleOrDefault();
                     BindData(CurIndex);
-                    CurIndex = resultpag.Index;
+                    CurIndex = shownPage.Index;
                     ProcessPdf(Pdffile_List);
                     break;
                 case "Custom":
-                    tp = "0";
+                    pageNumbers = "0";
                     txtCustom.IsEnabled = true;
                     pdfviewtextboxvalue = txtCustom.Text.Trim();
-                    var strarray = pdfviewtextboxvalue.Split(',');
-                    for (int i = 0; i < strarray.Length; i++)
+                    var ranges = pdfviewtextboxvalue.Split(',');
+                    for (int i = 0; i < ranges.Length; i++)
                     {
-                        string items = strarray[i];
-                        var rngitem = items.Trim().Split('-');
-                        if (rngitem.Length == 2)
+                        string range = ranges[i];
+                        var bounds = range.Trim().Split('-');
+                        if (bounds.Length == 2)
                         {
                             int end = NumberOfPages;
                             // A range whose lower bound is not a number reuses start from the
                             // previous item, or 0 for the first item. A missing upper bound means
                             // the last page. Example: "-3" first gives pages 1..3 (0 is skipped),
                             // and "4-" on 6 pages gives 4..6.
-                            if (IsNumber(rngitem[0])) start = Convert.ToInt32(rngitem[0]);
-                            if (IsNumber(rngitem[1])) end = Convert.ToInt32(rngitem[1]);
+                            if (IsNumber(bounds[0])) start = Convert.ToInt32(bounds[0]);
+                            if (IsNumber(bounds[1])) end = Convert.ToInt32(bounds[1]);
                             for (int m = start; m <= end; m++)
                             {
                                 if (m > 0 & m <= NumberOfPages)
-                                    tp = tp + (tp == "" ? "" : ",") + m;
+                                    pageNumbers = pageNumbers + (pageNumbers == "" ? "" : ",") + m;
                             }
                         }
-                        else if (rngitem.Length == 1)
+                        else if (bounds.Length == 1)
                         {
-                            if (IsNumber(rngitem[0])) start = Convert.ToInt32(rngitem[0]);
+                            if (IsNumber(bounds[0])) start = Convert.ToInt32(bounds[0]);
                             if (start > 0 & start <= NumberOfPages)
-                                tp = tp + (tp == "" ? "" : ",") + start;
+                                pageNumbers = pageNumbers + (pageNumbers == "" ? "" : ",") + start;
                         }
                     }
                     // start holds the last parsed item, so the preview shows that page. It falls
                     // back to page 1 when nothing valid was parsed.
                     if (start == 0 || start > NumberOfPages) start = 1;
-                    resultpag = Pdffile_List[FID].Page_List.Where(t => t.PageNumber == Convert.ToInt32(start)).SingleOrDefault();
+                    shownPage = Pdffile_List[FID].Page_List.Where(t => t.PageNumber == start).SingleOrDefault();
                     BindData(CurIndex);
-                    CurIndex = resultpag.Index;
+                    CurIndex = shownPage.Index;
                     ProcessPdf(Pdffile_List);
                     break;
-                    case "Advanced":
-                    tp = "0";
+                case "Advanced":
+                    pageNumbers = "0";
                     txtAdvanced.IsEnabled = true;
                     pdfviewtextboxvalue = txtAdvanced.Text.Trim();
-                    var strarray1 = pdfviewtextboxvalue.Split(',');
-                    for (int i = 0; i < strarray1.Length; i++)
+                    var numbers = pdfviewtextboxvalue.Split(',');
+                    for (int i = 0; i < numbers.Length; i++)
                     {
-                        string items = strarray1[i];
-                        if (IsNumber(items))
+                        string number = numbers[i];
+                        if (IsNumber(number))
                         {
-                            int pgno = Convert.ToInt32(items);
-                            if (pgno > 0 & pgno <= NumberOfPages)
-                                tp = tp + (tp == "" ? "" : ",") + pgno;
+                            int pageNumber = Convert.ToInt32(number);
+                            if (pageNumber > 0 & pageNumber <= NumberOfPages)
+                                pageNumbers = pageNumbers + (pageNumbers == "" ? "" : ",") + pageNumber;
                         }
                     }
                     // Distinct drops repeated pages. Values[0] is always the leading "0", so
                     // Values[1] is the first valid page, and that page is shown. Example: "3,5,3"
-                    // on 10 pages gives tp "0,3,5" and shows page 3.
-                    List<string> Values = tp.ToLower().Split(',').Distinct().ToList();
-                    tp = string.Join(",", Values);				start = Values.Count <= 1 ? 1 : Convert.ToInt32(Values[1]);
-                    resultpag = Pdffile_List[FID].Page_List.Where(t => t.PageNumber == Convert.ToInt32(start)).SingleOrDefault();
+                    // on 10 pages gives pageNumbers "0,3,5" and shows page 3.
+                    List<string> Values = pageNumbers.ToLower().Split(',').Distinct().ToList();
+                    pageNumbers = string.Join(",", Values);
+                    start = Values.Count <= 1 ? 1 : Convert.ToInt32(Values[1]);
+                    shownPage = Pdffile_List[FID].Page_List.Where(t => t.PageNumber == start).SingleOrDefault();
                     BindData(CurIndex);
-                    CurIndex = resultpag.Index;
+                    CurIndex = shownPage.Index;
                     ProcessPdf(Pdffile_List);
                     break;
             }
-            return tp;
+            return pageNumbers;
         }
         private bool IsNumber(string text)
         {
@@ -764,12 +777,20 @@ namespace SignPdf.Pages
             Regex regex = new Regex("[^0-9,]+");
             e.Handled = regex.IsMatch(e.Text);
         }
-		public void NumbersDess(object sender, TextCompositionEventArgs e) { Regex regex = new Regex("[^0-9-,]+"); e.Handled = regex.IsMatch(e.Text); }
-		/// <summary>
-		/// This is used by the rectangle and default-page boxes. Only digits pass, so a minus sign
-		/// cannot be typed.
-		/// </summary>
-		public void Numbers(object sender, TextCompositionEventArgs e) { Regex regex = new Regex("[^0-9]+"); e.Handled = regex.IsMatch(e.Text); }
+        public void NumbersDess(object sender, TextCompositionEventArgs e)
+        {
+            Regex regex = new Regex("[^0-9-,]+");
+            e.Handled = regex.IsMatch(e.Text);
+        }
+        /// <summary>
+        /// This is used by the rectangle and default-page boxes. Only digits pass, so a minus sign
+        /// cannot be typed.
+        /// </summary>
+        public void Numbers(object sender, TextCompositionEventArgs e)
+        {
+            Regex regex = new Regex("[^0-9]+");
+            e.Handled = regex.IsMatch(e.Text);
+        }
 
         public string pdfviewtextboxvalue { get; set; }
         private void txtCustom_TextChanged(object sender, TextChangedEventArgs e)
@@ -871,40 +892,40 @@ namespace SignPdf.Pages
         {
             IList<FileDoamin> Fileprimary_list = Pdffile_List.Where(e=> e.Primary_Custome_File == 0).ToList();
             // The primary file is found by its Index value, the ComboBox's SelectedValuePath.
-            FileDoamin fileprimarydoamin = Pdffile_List.Where(e => e.Index == Convert.ToInt32(ddlprimryfile.SelectedValue)).SingleOrDefault();
-            foreach (FileDoamin fid in Fileprimary_list.ToList())
+            FileDoamin primaryFile = Pdffile_List.Where(e => e.Index == Convert.ToInt32(ddlprimryfile.SelectedValue)).SingleOrDefault();
+            foreach (FileDoamin file in Fileprimary_list.ToList())
             {
-                fid.Pdfviewrbpagebutton = fileprimarydoamin.Pdfviewrbpagebutton;
-                fid.pdfviewtextboxvalue = fileprimarydoamin.pdfviewtextboxvalue;
-                fid.ddldefaultsign = fileprimarydoamin.ddldefaultsign;
-                fid.txtDefaultpageno = fileprimarydoamin.txtDefaultpageno;
-                foreach (PageLists page in fid.Page_List)
+                file.Pdfviewrbpagebutton = primaryFile.Pdfviewrbpagebutton;
+                file.pdfviewtextboxvalue = primaryFile.pdfviewtextboxvalue;
+                file.ddldefaultsign = primaryFile.ddldefaultsign;
+                file.txtDefaultpageno = primaryFile.txtDefaultpageno;
+                foreach (PageLists page in file.Page_List)
                 {
-                    PageLists rect = page;
                     // Pages are matched by Index (position). A page with no counterpart falls to
                     // the else branch. Example: the chosen primary file has 3 pages and this file
                     // has 5, so only pages 4 and 5 take the mode rule below. That branch only ever
                     // sets Enable to true, and "Custom" and "Advanced" leave it unchanged.
-                    PageLists pglist = fileprimarydoamin.Page_List.Where(e => e.Index == rect.Index).SingleOrDefault();
-                    if(pglist!=null)
+                    PageLists primaryPage = primaryFile.Page_List.Where(e => e.Index == page.Index).SingleOrDefault();
+                    if(primaryPage!=null)
                     {
-                        rect.Added = pglist.Added;
+                        page.Added = primaryPage.Added;
                         // This assigns the primary page's rects list by reference, not a copy.
                         // Afterwards every primary file's matching page shares one list, so
                         // editing a rect on one of them changes them all.
-                        rect.rects = pglist.rects;
-                        rect.Enable = pglist.Enable;
+                        page.rects = primaryPage.rects;
+                        page.Enable = primaryPage.Enable;
                     }
-                    else { 
+                    else
+                    {
                         // For "Both", page 1 of a file is normally matched above, so this branch
                         // only needs to enable the last page.
-                        if (fid.Pdfviewrbpagebutton == "All") rect.Enable = true;
-                            else if (fid.Pdfviewrbpagebutton == "First" && rect.Index == 0) rect.Enable = true;
-                            else if (fid.Pdfviewrbpagebutton == "Last" && rect.PageNumber == fid.MaxPageNumber) rect.Enable = true;
-                            else if (fid.Pdfviewrbpagebutton == "Both" && rect.PageNumber == fid.MaxPageNumber) rect.Enable = true;
-						}
+                        if (file.Pdfviewrbpagebutton == "All") page.Enable = true;
+                        else if (file.Pdfviewrbpagebutton == "First" && page.Index == 0) page.Enable = true;
+                        else if (file.Pdfviewrbpagebutton == "Last" && page.PageNumber == file.MaxPageNumber) page.Enable = true;
+                        else if (file.Pdfviewrbpagebutton == "Both" && page.PageNumber == file.MaxPageNumber) page.Enable = true;
                     }
                 }
             }
+        }
     }
 }
