@@ -18,8 +18,9 @@ namespace SignPdf.Pages
         {
             // The URL goes through the shell to the default browser; any failure is swallowed, so
             // clicking never throws.
-            try { 
-            System.Diagnostics.Process.Start("https://vendor-site.example/");
+            try
+            {
+                System.Diagnostics.Process.Start("https://vendor-site.example/");
             }
             catch (Exception)
             {

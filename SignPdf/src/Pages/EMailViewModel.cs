@@ -177,14 +177,14 @@ namespace SignPdf.Pages
                     {
                         for (var i = 0; i < fileDialog.FileNames.Count(); i++)
                         {
-                            FileDoamin filename = new FileDoamin();
-                            var row = new FileInfo(fileDialog.FileNames[i]);
-                            if (row.Exists)
+                            FileDoamin file = new FileDoamin();
+                            var info = new FileInfo(fileDialog.FileNames[i]);
+                            if (info.Exists)
                             {
-                                filename.FileName = row.Name;
-                                filename.FilePath = row.DirectoryName;
-                                filename.FullName = row.FullName;
-                                Para.Sourcefile.Add(filename);
+                                file.FileName = info.Name;
+                                file.FilePath = info.DirectoryName;
+                                file.FullName = info.FullName;
+                                Para.Sourcefile.Add(file);
                             }
                         }
                     }
@@ -194,18 +194,17 @@ namespace SignPdf.Pages
                     VistaFolderBrowserDialog dialog = new VistaFolderBrowserDialog();
                     dialog.Description = "Please select a folder.";
                     dialog.UseDescriptionForTitle = true;
-                    var Folder_Result = dialog.ShowDialog();
-                    bool? result = Folder_Result;
+                    bool? result = dialog.ShowDialog();
                     if (result.Value)
                     {
                         var files = new DirectoryInfo(dialog.SelectedPath).GetFiles("*.pdf");
-                        foreach (var allFiles in files)
+                        foreach (var file in files)
                         {
                             Para.Sourcefile.Add(new FileDoamin()
                             {
-                                FileName = allFiles.Name,
-                                FilePath = allFiles.DirectoryName,
-                                FullName = allFiles.FullName
+                                FileName = file.Name,
+                                FilePath = file.DirectoryName,
+                                FullName = file.FullName
                             });
                         }
                     }
@@ -218,10 +217,9 @@ namespace SignPdf.Pages
                 var FoundDupl = Para.Sourcefile.GroupBy(x =>x.FileName)
                                 .Where(g => g.Count() > 1)
                                 .Select(y => y.Key).ToList();
-                foreach (var allduplicate in FoundDupl)
+                foreach (var duplicate in FoundDupl)
                 {
-                    string s = allduplicate;
-                    var dups = Para.Sourcefile.Where(e => e.FileName.ToLower() == s.ToLower()).ToList();
+                    var dups = Para.Sourcefile.Where(e => e.FileName.ToLower() == duplicate.ToLower()).ToList();
                     for (var i = 1; i < dups.Count; i++)
                     {
                         Para.Sourcefile.Remove(dups[i]);
@@ -285,8 +283,7 @@ namespace SignPdf.Pages
             {
                 if (type == "All")
                 {
-                    var msgval = CMessageBox.Confirm("Do you want to remove all files? ");
-                    if (msgval)
+                    if (CMessageBox.Confirm("Do you want to remove all files? "))
                     {
                         Para.Sourcefile = new List<FileDoamin>();
                         FilterFile = "";
@@ -349,7 +346,7 @@ namespace SignPdf.Pages
         {
             try
             {
-                SendEmails Sn = new SendEmails()
+                SendEmails mail = new SendEmails()
                 {
                     To = Para.To,
                     Cc = Para.Cc,
@@ -359,7 +356,7 @@ namespace SignPdf.Pages
                     Attechment = Para.Sourcefile
                 };
                 MailService mailService = new MailService();
-                mailService.SendEmail(Sn);
+                mailService.SendEmail(mail);
                 CMessageBox.Show("E-Mail Send Successfully.");
 
             }

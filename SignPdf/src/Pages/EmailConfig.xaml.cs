@@ -36,8 +36,8 @@ namespace SignPdf.Pages
         /// </summary>
         private void Bind()
         {
-            VersionControl contoller = new VersionControl();
-            UserModel model = contoller.GetData();
+            VersionControl controller = new VersionControl();
+            UserModel model = controller.GetData();
             if (model != null)
             {
                 Txt_Email.Text = model.FromMail;
@@ -70,8 +70,8 @@ namespace SignPdf.Pages
         {
             try
             {
-                VersionControl contoller = new VersionControl();
-                UserModel model = contoller.GetData();
+                VersionControl controller = new VersionControl();
+                UserModel model = controller.GetData();
                 model.FromMail = Txt_Email.Text;
                 model.Port = Convert.ToInt32(Txt_PORT.Text);
                 model.SMTP = Txt_SMTP.Text;
@@ -80,7 +80,7 @@ namespace SignPdf.Pages
                 model.Password = Component.Core.Encryption.EncrptDecrypt.EncryptStringAES(Txt_Password.Password);
                 // SSL is always stored as on; nothing on this form sets it.
                 model.SSL = true;
-                contoller.SaveUserDetails(model);
+                controller.SaveUserDetails(model);
 
                 CMessageBox.Show("Email and Mail Server Configuration Successfully Added.");
                 this.Close();

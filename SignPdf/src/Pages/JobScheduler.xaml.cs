@@ -15,12 +15,12 @@ namespace SignPdf.Pages
                 // Built once on first access. A null CanExecute means the command is always
                 // enabled.
                 if (_RemoveCommand == null)
-                    _RemoveCommand = new DelegateCommand(() => RemoveFile(), null);
+                    _RemoveCommand = new DelegateCommand(() => InstallService(), null);
                 return _RemoveCommand;
             }
         }
 
-        void RemoveFile()
+        void InstallService()
         {
             // Installs and starts the Windows service "SignRoboAuto" from SignPdf.Service.exe in the app's folder.
             ServicesInstaller.InstallAndStart("SignRoboAuto", "SignRobo Auto", System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "SignPdf.Service.exe"));

@@ -85,7 +85,7 @@ namespace SignPdf.Pages
         public override void OnLeave(MVVMC.LeavingPageEventArgs args)
         {
             // Setting_Type becomes Custom whenever Default is not checked.
-            Para.Setting_Type = rdb_Default ? DigitalSignature.Contract.Enumeration.AttrType.Default : DigitalSignature.Contract.Enumeration.AttrType.Custom;
+            Para.Setting_Type = rdb_Default ? Enumeration.AttrType.Default : Enumeration.AttrType.Custom;
 
             // The setters never clear one another, so when several flags are true the first in
             // this order wins. With none true, Page keeps its current value.
@@ -168,7 +168,7 @@ namespace SignPdf.Pages
                 _rdb_Default = value;
                 // Only a true value writes to Para. Unchecking leaves the value set by the other
                 // radio, and the secure and page flags below follow the same rule.
-                if (_rdb_Default == true) Para.Setting_Type = DigitalSignature.Contract.Enumeration.AttrType.Default;
+                if (_rdb_Default == true) Para.Setting_Type = Enumeration.AttrType.Default;
                 Para = Para;
                 OnPropertyChanged("rdb_Default");
             }

@@ -226,7 +226,7 @@ namespace SignPdf.Pages
                                     Para.txtSerialno = Para.tCR.GetFieldValue("SERIALNUMBER");
                                     // The expiry date is kept as text and parsed back with the
                                     // current culture for the check below.
-                                    Para.txtExpiredate = Convert.ToString(Convert.ToDateTime(Para.tCR.GetFieldX509().NotAfter).ToString("dd-MMM-yyyy"));
+                                    Para.txtExpiredate = Para.tCR.GetFieldX509().NotAfter.ToString("dd-MMM-yyyy");
                                 }
 
                                 // An expired certificate only triggers a warning; it stays
@@ -261,7 +261,7 @@ namespace SignPdf.Pages
                                         Para.txtIssueTo = Para.tCR.GetFieldValue("CN");
                                         Para.txtIssueBy = Para.tCR.GetFieldValue("O");
                                         Para.txtSerialno = Para.tCR.GetFieldValue("SERIALNUMBER");
-                                        Para.txtExpiredate = Convert.ToString(Convert.ToDateTime(Para.tCR.GetFieldX509().NotAfter).ToString("dd-MMM-yyyy"));
+                                        Para.txtExpiredate = Para.tCR.GetFieldX509().NotAfter.ToString("dd-MMM-yyyy");
                                     }
                                 }
 
@@ -446,15 +446,15 @@ namespace SignPdf.Pages
                     {
                         for (int i = 0; i < dialog.FileNames.Count(); i++)
                         {
-                            FileDoamin filelist = new FileDoamin();
-                            FileInfo _filelst = new FileInfo(dialog.FileNames[i]);
+                            FileDoamin file = new FileDoamin();
+                            FileInfo info = new FileInfo(dialog.FileNames[i]);
                             // Files that have vanished since they were picked are skipped.
-                            if (_filelst.Exists)
+                            if (info.Exists)
                             {
-                                filelist.FileName = _filelst.Name;
-                                filelist.FilePath = _filelst.DirectoryName;
-                                filelist.FullName = _filelst.FullName;
-                                Para.Sourcefile.Add(filelist);
+                                file.FileName = info.Name;
+                                file.FilePath = info.DirectoryName;
+                                file.FullName = info.FullName;
+                                Para.Sourcefile.Add(file);
                             }
                         }
                     }
@@ -469,7 +469,7 @@ namespace SignPdf.Pages
                     if (dialog.ShowDialog().Value)
                     {
                         filepath = dialog.SelectedPath;
-                        DirectoryInfo d = new DirectoryInfo(@"" + filepath);
+                        DirectoryInfo d = new DirectoryInfo(filepath);
                         // Only the folder's top level is read. The "*.pdf" pattern also matches
                         // longer extensions that begin with .pdf.
                         FileInfo[] Files = d.GetFiles("*.pdf");
@@ -494,13 +494,10 @@ namespace SignPdf.Pages
                 var listDuplicate = (from g in Para.Sourcefile
                                      group g by g.FileName into g
                                      where g.Count() > 1
-                                     select new { Data = g.Key })
-                                        .Select(y => y.Data)
-                                        .ToList();
+                                     select g.Key).ToList();
 
-                foreach (var item in listDuplicate)
+                foreach (var name in listDuplicate)
                 {
-                    var name = item;
                     var getdata = Para.Sourcefile.Where(e => e.FileName.ToLower() == name.ToLower()).ToList();
                     for (int i = 1; i < getdata.Count; i++)
                         Para.Sourcefile.Remove(getdata[i]);

@@ -58,7 +58,6 @@ namespace SignPdf.Pages
 
         private void btndelete_Click(object sender, RoutedEventArgs e)
         {
-            var value = ((Button)sender).CommandParameter;
             // Each row's DataContext is the TemplateModel bound to that row. Anything else gives
             // null here.
             TemplateModel template = ((FrameworkElement)sender).DataContext as TemplateModel;

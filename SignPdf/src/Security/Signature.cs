@@ -22,16 +22,14 @@ namespace SignPdf.Security
         public void SignDetached(string TargetPath, object sender, int WithoutSign = 0)
         {
             DirectoryInfo Source = new DirectoryInfo(TargetPath);
-            FileSystemInfo[] columns = Source.GetFiles();
+            FileSystemInfo[] files = Source.GetFiles();
             // The loop body runs at most once. If the folder at TargetPath has any file, a new
             // output folder is made under Para.txtTargetpath and used as TargetPath. If the folder
             // is empty, TargetPath stays as it was.
-            for (int i = 0; i < columns.Length; i++)
+            for (int i = 0; i < files.Length; i++)
             {
-                var item = columns[i];
                 string duplicate = Directorys.DuplicateFolder(Para.txtTargetpath, Para.Txtfolder);
-                string Target = Directorys.Create_Directory(Para.txtTargetpath + "/" + duplicate);
-                TargetPath = Target;
+                TargetPath = Directorys.Create_Directory(Para.txtTargetpath + "/" + duplicate);
                 break;
             }
             // A value of 0 signs and 1 converts to image-only PDF. Any other value does nothing.
@@ -59,12 +57,8 @@ namespace SignPdf.Security
                 convertImgToPdf.PDFQuality = Para.PDFQuality;
                 foreach (FileDoamin item in Para.Sourcefile)
                 {
-                    using (iTextSharp.text
-                        .pdf.PdfReader reader =
-                    (Para.txtPdfPassword != "" && Para.txtPdfPassword != null) ?
-                    new iTextSharp.text.pdf.PdfReader
-                        (item.FullName,
-                        ConvertToByte(Para.txtPdfPassword)) :
+                    using (iTextSharp.text.pdf.PdfReader reader = (Para.txtPdfPassword != "" && Para.txtPdfPassword != null) ?
+                        new iTextSharp.text.pdf.PdfReader(item.FullName, ConvertToByte(Para.txtPdfPassword)) :
                         new iTextSharp.text.pdf.PdfReader(item.FullName))
                     {
                         (sender as BackgroundWorker).ReportProgress(progress);
